@@ -152,6 +152,7 @@ namespace Brinonor.OilHunt2
 
 			bool next = true;
 			bool all = true;
+			NextQuest = null;
 
 			foreach(string id in questIds)
 			{
@@ -159,12 +160,12 @@ namespace Brinonor.OilHunt2
 				info.isCompleted = playerLevel >= info.levelRequirement;
 				
 				// Levels won inside this quest's span. Example: requirement 10, count 4, player 8
-				// gives 2. The clamp allows one above count.
+				// gives 2. The clamp keeps it within 0 and count.
 				info.playerCount = playerLevel - (info.levelRequirement - info.levelCount);
-				info.playerCount = Mathf.Clamp(info.playerCount, 0, info.levelCount + 1);
+				info.playerCount = Mathf.Clamp(info.playerCount, 0, info.levelCount);
 
 				// NextQuest is the first incomplete quest that follows a completed one or is the
-				// first quest; it is not cleared when all quests are complete.
+				// first quest; it is null once all quests are complete.
 				if(!info.isCompleted && next)
 				{
 					NextQuest = info.data;
