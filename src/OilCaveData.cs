@@ -125,7 +125,7 @@ namespace Brinonor.OilHunt2
 			
 			if(updateView)
 			{
-				view.CaveDataUpdate();
+				view.OilLevel = oilLevel;
 			}
 		}
 
