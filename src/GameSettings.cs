@@ -26,19 +26,17 @@ namespace Brinonor.OilHunt2
 		[System.Serializable]
 		public class GeometrySettings
 		{
-			[Tooltip("Screen pixels past each side of the screen before a level block counts as hidden")]
+			// Screen pixels past each side before a level block counts as hidden
 			public float sidePadding;
-
-			[Tooltip("World units that the left cutoff is pushed out further")]
+			// World units that the left cutoff lies further out
 			public float sideLimits;
 		}
 
 		[System.Serializable]
 		public class OilCaveSettings
 		{
-			[Tooltip("Oil amount per world unit of cave area")]
+			// Oil per square world unit of cave
 			public float amountDensity;
-
 			public int oilCaveContentsLayer;
 
 			// World units, converted by the display to a fraction of the cave's height

@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
-using Brinonor.OilHunt2;
 using Brinonor.OilHunt2.Notifications;
 
 // The engine stand-in's state is static.

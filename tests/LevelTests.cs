@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Brinonor.OilHunt2;
 
 namespace Brinonor.OilHunt2.Tests
 {

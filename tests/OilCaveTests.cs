@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Brinonor.OilHunt2;
 
 namespace Brinonor.OilHunt2.Tests
 {

@@ -1,6 +1,5 @@
 using System;
 using Xunit;
-using Brinonor.OilHunt2;
 using Manager = UTNotifications.Manager;
 
 namespace Brinonor.OilHunt2.Tests
