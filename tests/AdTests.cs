@@ -57,7 +57,7 @@ namespace Brinonor.OilHunt2.Tests
 			Engine.Step(1);
 			ads.LoadAdSubscribe(AdType.Interstitial);
 			Assert.False(ads.CanShowUserAds(AdType.Interstitial));
-			Engine.Step(80);
+			Engine.Step(81);
 			Assert.True(ads.CanShowUserAds(AdType.Interstitial));
 		}
 

@@ -70,6 +70,12 @@ namespace Brinonor.OilHunt2.Tests
 				"Only 3 levels to go to unlock the Pipeline in the Desert. Come back and drill!",
 				"Quest 2: 1 of 4 levels done.",
 			});
+
+			// A player past the notify level has the reminder from the start.
+			app = App.Start(step: false);
+			app.PlayerData.levelsWon.Value = 4;
+			UnityEngine.Engine.Step(1f / 60);
+			Assert.Single(Manager.Instance.Scheduled);
 		}
 
 		[Fact]

@@ -86,7 +86,8 @@ namespace Brinonor.OilHunt2.Notifications
 			// Repeating notifications on the timer for effectively "match 3 hearts" style
 			scheduledTime = System.DateTime.Now + GetInterval();
 
-			if(!InitializeSystem(app))
+			// The subscription above may have initialized and scheduled the reminder already.
+			if(!isInitialized && !InitializeSystem(app))
 			{
 				CancelNotifications();
 			}
@@ -114,6 +115,8 @@ namespace Brinonor.OilHunt2.Notifications
 			if(unm != null)
 			{
 				unm.OnNotificationsReceived -= HandleNotificationRecieved;
+				// Turned on again, the system is initialized again and the handler added back.
+				isInitialized = false;
 				unm.CancelNotification(notifId);
 				unm.SetBadge(0);
 				unm.SetNotificationsEnabled(false);
